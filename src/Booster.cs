@@ -54,3 +54,10 @@ public class Booster : MonoBehaviour
         GetComponent<Button>().interactable = true;
     }
 }
+
+public enum BoosterType
+{
+    kPause,
+    kRemove2WrongAns,
+    kSkip
+}

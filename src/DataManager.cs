@@ -32,6 +32,9 @@ public enum BadgeType
         Challenge5000 = 22,
         LearnAll = 23,
         LearnSelected = 24,
+        kChallengeScore = 25,
+        kTrainingAnswerNInARow = 26,
+        kTwoPlayerWinRounds = 27,
     }
 
 public static class DataManager

@@ -64,11 +64,11 @@ public class LearningActivities : MonoBehaviour {
                 DataManager.CompleteLearning(operands.operand1, operands.operand2);
                 // The selected-tables badge wins when both apply; the all-tables badge then waits
                 // for a later completion.
-                if (DataManager.AreSelectedLearningTablesComplete() && !DataManager.IsBadgeAcquired(BadgeType.kLearningCompleteSelectedTables)) {
-                    ShowBadgePopup(BadgeType.kLearningCompleteSelectedTables);
+                if (DataManager.AreSelectedLearningTablesComplete() && !DataManager.IsBadgeAcquired(BadgeType.LearnSelected)) {
+                    ShowBadgePopup(BadgeType.LearnSelected);
                 }
-                else if (DataManager.AreAllLearningTablesComplete() && !DataManager.IsBadgeAcquired(BadgeType.kLearningCompleteAllTables)) {
-                    ShowBadgePopup(BadgeType.kLearningCompleteAllTables);
+                else if (DataManager.AreAllLearningTablesComplete() && !DataManager.IsBadgeAcquired(BadgeType.LearnAll)) {
+                    ShowBadgePopup(BadgeType.LearnAll);
                 }
                 // Fired after the badge popup is created, so subscribers see the badge already on
                 // screen.

@@ -326,6 +326,7 @@ public class TrainingModeSelection : MonoBehaviour
 
     public void OnPressedTrainingSoundToggle()
     {
+        SoundManager.SharedManager().SetTrainingSoundOn(trainingSoundToggle.isOn);
     }
 }
 
