@@ -65,9 +65,9 @@ public static class LocalizationManager
 
     public static void ChangeLanguage(string languageKey)
     {
-        LanguageManager.Instance.ChangeLanguage(languageKey);
-
         currentLanguageKey = languageKey;
+
+        LanguageManager.Instance.ChangeLanguage(languageKey);
 
         SaveLanguage(languageKey);
     }
