@@ -86,6 +86,14 @@ public static class Build
     }
 
     /// <summary>
+    /// The Yes and No buttons of a question popup.
+    /// </summary>
+    public static Button[] YesNo(Transform parent, UnityAction yesHandler, UnityAction noHandler)
+    {
+        return new[] { Button("Yes", parent, yesHandler), Button("No", parent, noHandler) };
+    }
+
+    /// <summary>
     /// A toggle whose tap handler runs after the tap has flipped it, as an inspector pointer-click
     /// entry does.
     /// </summary>

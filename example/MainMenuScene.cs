@@ -112,7 +112,7 @@ public static class MainMenuScene
         GameObject root = Build.Popup("PremiumPurchasePopup");
         PremiumPurchasePopup popup = root.AddComponent<PremiumPurchasePopup>();
         popup.messageText = Build.LocalizedLabel("Message", root.transform, "MainMenu.PremiumPurchaseConfirmation").GetComponent<Text>();
-        popup.buttons = new[] { Build.Button("Yes", root.transform, popup.OnYesPressed), Build.Button("No", root.transform, popup.OnNoPressed) };
+        popup.buttons = Build.YesNo(root.transform, popup.OnYesPressed, popup.OnNoPressed);
         return root;
     }
 
@@ -121,8 +121,7 @@ public static class MainMenuScene
         GameObject root = Build.Popup("ResetAchievementsPopup");
         ResetAchievementsPopup popup = root.AddComponent<ResetAchievementsPopup>();
         Build.Label("Message", root.transform, "Reset all progress?");
-        Build.Button("Yes", root.transform, popup.OnYesPressed);
-        Build.Button("No", root.transform, popup.OnNoPressed);
+        Build.YesNo(root.transform, popup.OnYesPressed, popup.OnNoPressed);
         return root;
     }
 

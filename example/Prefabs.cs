@@ -46,8 +46,7 @@ public static class Prefabs
         GameObject root = Build.Popup("BackPopup");
         BackPopup popup = root.AddComponent<BackPopup>();
         Build.Label("Message", root.transform, "Do you really want to leave?");
-        Build.Button("Yes", root.transform, popup.OnYesPressed);
-        Build.Button("No", root.transform, popup.OnNoPressed);
+        Build.YesNo(root.transform, popup.OnYesPressed, popup.OnNoPressed);
         return root;
     }
 

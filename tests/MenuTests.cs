@@ -10,7 +10,7 @@ public class MenuTests
     public void StartAppliesTheSavedLanguageStartsTheMenuMusicAndLogsTheStartOncePerRun()
     {
         string prefs = Path.GetTempFileName();
-        File.WriteAllText(prefs, "LastSavedLanguageKey\tde\n");
+        Play.RunProgram(prefs, "click Settings", "wait 1", "click Deutsch", "click Close", "wait 1");
 
         string printed = Play.RunProgram(prefs, "click Settings", "wait 1", "show", "click Close", "wait 1", "click Challenge", "wait 1", "key escape", "click Yes", "wait 1");
 
