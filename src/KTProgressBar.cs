@@ -50,15 +50,14 @@ public class KTProgressBar : MonoBehaviour
         // Seconds are turned into a fill fraction: with a 50 s maximum, +5 s adds 0.1 to the fill.
         var progressPercentage = amount / maxDuration;
         var newAmount = progressPercentage + filledImage.fillAmount;
-        var currentFillAmount = filledImage.fillAmount;
 
         // Colour steps back up as the fill rises: red becomes blue at 0.25 and blue becomes green
         // at 0.75.
-        if (currentFillAmount >= 0.75f && filledImage.color == blueColor)
+        if (newAmount >= 0.75f && filledImage.color == blueColor)
         {
             filledImage.color = greenColor;
         }
-        else if (currentFillAmount >= 0.25f && filledImage.color == redColor)
+        else if (newAmount >= 0.25f && filledImage.color == redColor)
         {
             filledImage.color = blueColor;
         }
@@ -135,8 +134,8 @@ public class KTProgressBar : MonoBehaviour
     }
 
     /// <summary>
-    /// The plain Pause and ResumeExternal only stop and restart the tween; colour and the timed
-    /// pause state are untouched.
+    /// The plain Pause and ResumeExternal only stop and restart the tween; colour is untouched, and
+    /// during a timed pause the tween waits for Resume.
     /// </summary>
     public void Pause()
     {
@@ -145,7 +144,8 @@ public class KTProgressBar : MonoBehaviour
 
     public void ResumeExternal()
     {
-        filledImage.DOPlay();
+        if (!isPaused)
+            filledImage.DOPlay();
     }
 
     public void IncreaseBar(float amountInSeconds)
