@@ -145,7 +145,9 @@ public class KTProgressBar : MonoBehaviour
     public void ResumeExternal()
     {
         if (!isPaused)
+        {
             filledImage.DOPlay();
+        }
     }
 
     public void IncreaseBar(float amountInSeconds)

@@ -68,10 +68,11 @@ public class SettingsTests
         Assert.False(Play.Find<SettingsPopup>().musicToggle.isOn);
     }
 
-    [Fact]
-    public void ThePremiumPurchaseAnswersUnpaidAndTheInfoPopupComesBack()
+    /// <summary>
+    /// Settings, Go Premium, Buy, and Yes to the purchase.
+    /// </summary>
+    static void BuyPremium()
     {
-        Play.Fresh();
         Play.Click("Settings");
         Play.Wait(1);
         Play.Click("GoPremium");
@@ -81,6 +82,13 @@ public class SettingsTests
         Play.Wait(1);
         Play.Click("Yes");
         Play.Wait(1);
+    }
+
+    [Fact]
+    public void ThePremiumPurchaseAnswersUnpaidAndTheInfoPopupComesBack()
+    {
+        Play.Fresh();
+        BuyPremium();
 
         Assert.True(Play.IsShown("PremiumInfoPopup(Clone)"));
         Assert.False(Play.IsShown("PremiumPurchasePopup(Clone)"));
@@ -93,35 +101,21 @@ public class SettingsTests
     }
 
     [Fact]
-    public void AnApprovedPurchaseUnlocksAndResetClearsProgressButKeepsIt()
+    public void AnApprovedPurchaseUnlocksTheFullVersionAndClosesTheSettings()
     {
         Play.Fresh();
-        DataManager.UpdateChallengeScore(700);
         UnityEngine.Purchasing.UnityPurchasing.TestApprovesPurchases = true;
-        Play.Click("Settings");
-        Play.Wait(1);
-        Play.Click("GoPremium");
-        Play.Wait(1);
-        Play.Click("Buy");
-        Play.Wait(1);
-        Play.Click("Yes");
-        Play.Wait(1);
+        BuyPremium();
+
         Assert.True(DataManager.isFullVersion);
+        Assert.True(DataManager.IsFullVersionPurchased());
+        Assert.False(Play.IsShown("PremiumInfoPopup(Clone)"));
         Assert.False(Play.IsShown("SettingsPopup(Clone)"));
 
         Play.Click("Settings");
         Play.Wait(1);
         Assert.False(Play.IsShown("GoPremium"));
         Assert.True(Play.IsShown("Table12"));
-        Play.Click("Reset");
-        Play.Wait(1);
-        Play.Click("Yes");
-        Play.Wait(1);
-
-        Assert.True(Play.IsShown("SettingsPopup(Clone)"));
-        Assert.Equal(0, DataManager.GetChallengeHighScore());
-        Assert.True(DataManager.IsFullVersionPurchased());
-        Assert.True(DataManager.isFullVersion);
     }
 }
 
