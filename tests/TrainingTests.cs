@@ -195,6 +195,34 @@ public class TrainingTests
     }
 
     [Fact]
+    public void FiftyFirstAttemptAnswersInARowAwardTheBadgeBeforeTheNextQuestionIsSpoken()
+    {
+        OpenSelection();
+        for (int i = 1; i <= 6; i++)
+        {
+            Play.Click("TableButton(Clone)#" + i);
+            Play.Click("ToggleTable");
+        }
+        Play.Wait(0.1f);
+        Play.Open("Next", "Training");
+        Training training = Play.Find<Training>();
+        for (int i = 0; i < 50; i++)
+        {
+            Assert.False(Play.IsShown("BadgePopup(Clone)"));
+            string[] words = training.questionText.text.Split(' ');
+            Pick(int.Parse(words[0]) * int.Parse(words[2]));
+            Play.Wait(1.05f);
+        }
+
+        Assert.True(Play.IsShown("BadgePopup(Clone)"));
+        Assert.True(DataManager.IsBadgeAcquired(BadgeType.kTrainingAnswerNInARow));
+        Play.Output();
+        Play.Click("Remove");
+        Play.Wait(0.5f);
+        Assert.Contains("[audio] TableSounds/", Play.Output());
+    }
+
+    [Fact]
     public void TheCompletePopupGradesTheTruncatedFirstAttemptPercentage()
     {
         OpenSelection();
