@@ -90,7 +90,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1;
 
         public bool isPlaying { get { return playing && clip != null && (loop || Time.time - startTime < clip.length); } }
 
@@ -101,14 +100,6 @@ namespace UnityEngine
                 playing = true;
                 startTime = Time.time;
                 Console.WriteLine("[audio] " + clip.name);
-            }
-        }
-
-        public void PlayOneShot(AudioClip oneShot)
-        {
-            if (oneShot != null)
-            {
-                Console.WriteLine("[audio] " + oneShot.name);
             }
         }
 
@@ -160,8 +151,6 @@ namespace UnityEngine
         /// The WAV file that the microphone hears from now on; none is silence.
         /// </summary>
         public static string inputFile;
-
-        public static string[] devices { get { return new[] { "Microphone" }; } }
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {

@@ -364,11 +364,6 @@ namespace UnityEngine
             invocations.RemoveAll(i => i.target == target && (methodName == null || i.methodName == methodName));
         }
 
-        internal static bool IsInvoking(MonoBehaviour target, string methodName)
-        {
-            return invocations.Any(i => i.target == target && i.methodName == methodName);
-        }
-
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Coroutine coroutine = new Coroutine { owner = owner, routine = routine };
@@ -398,10 +393,6 @@ namespace UnityEngine
             {
                 coroutine.atEndOfFrame = true;
             }
-            else if (current is WaitForSeconds)
-            {
-                coroutine.resumeTime = Time.time + ((WaitForSeconds)current).seconds;
-            }
             else
             {
                 coroutine.resumeTime = Time.time + 1e-6f;
@@ -416,7 +407,6 @@ namespace UnityEngine
             inFrame = true;
             Time.deltaTime = Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 30f;
             Time.time += Time.deltaTime;
-            Time.frameCount++;
 
             List<Behaviour> starting;
             while ((starting = Behaviours().Where(b => !b.started && b.onEnableCalled).ToList()).Count > 0)

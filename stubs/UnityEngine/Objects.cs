@@ -347,24 +347,9 @@ namespace UnityEngine
             Engine.CancelInvokes(this, methodName);
         }
 
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
-        }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Engine.StartCoroutine(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
@@ -485,7 +470,6 @@ namespace UnityEngine
         public Vector2 offsetMin;
         public Vector2 offsetMax;
         public Vector2 sizeDelta;
-        public Vector2 anchoredPosition;
     }
 
     public class Coroutine
@@ -503,15 +487,5 @@ namespace UnityEngine
 
     public class WaitForEndOfFrame : YieldInstruction
     {
-    }
-
-    public class WaitForSeconds : YieldInstruction
-    {
-        internal float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public static float time;
         public static float deltaTime;
-        public static int frameCount;
     }
 
     public enum KeyCode
@@ -45,7 +44,6 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static bool mouseHeld;
-        static bool mouseDown;
         static bool mouseUp;
         static Touch[] currentTouches = new Touch[0];
 
@@ -54,11 +52,9 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
         public static int touchCount { get { return currentTouches.Length; } }
         public static Touch[] touches { get { return currentTouches.ToArray(); } }
-        public static Touch GetTouch(int index) { return currentTouches[index]; }
 
         public static void PressKey(KeyCode key)
         {
@@ -68,7 +64,6 @@ namespace UnityEngine
         public static void SetMouse(Vector3 position, bool held)
         {
             mousePosition = position;
-            mouseDown = held && !mouseHeld;
             mouseUp = !held && mouseHeld;
             mouseHeld = held;
         }
@@ -81,7 +76,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             keysDown.Clear();
-            mouseDown = false;
             mouseUp = false;
             if (currentTouches.Any(t => t.phase == TouchPhase.Ended))
             {
@@ -158,7 +152,6 @@ namespace UnityEngine
 
     public class AsyncOperation
     {
-        public bool isDone { get { return true; } }
     }
 
     /// <summary>
@@ -205,11 +198,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             values[key] = value.Replace("\n", " ").Replace("\t", " ");
-        }
-
-        public static bool HasKey(string key)
-        {
-            return values.ContainsKey(key);
         }
 
         public static void DeleteAll()
@@ -261,11 +249,6 @@ namespace UnityEngine
                 return asset;
             }
             return null;
-        }
-
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path, typeof(T)) as T;
         }
 
         public static AsyncOperation UnloadUnusedAssets()
