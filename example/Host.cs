@@ -78,7 +78,8 @@ public static class Host
 
     /// <summary>
     /// The scene's active objects as an indented tree, with each one's text, button or toggle
-    /// state, image fill and alpha, and a box collider's screen rectangle.
+    /// state, image fill, alpha and a sprite not named after its object, and a box collider's
+    /// screen rectangle.
     /// </summary>
     public static string Show()
     {
@@ -120,6 +121,10 @@ public static class Host
         if (image != null && image.color.a != 1)
         {
             screen.Append(" alpha=").Append(image.color.a.ToString("0.00", CultureInfo.InvariantCulture));
+        }
+        if (image != null && image.sprite != null && image.sprite.name != go.name)
+        {
+            screen.Append(" sprite=").Append(image.sprite.name);
         }
         BoxCollider2D box = go.GetComponent<BoxCollider2D>();
         Camera camera = UnityEngine.Object.FindObjectOfType<Camera>();

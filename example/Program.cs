@@ -33,6 +33,7 @@ public static class Program
             }
         }
         Host.Start(platform, width, height, prefs);
+        Engine.Step();
         string line;
         while (!Application.isQuitRequested && (line = Console.ReadLine()) != null)
         {
