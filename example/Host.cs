@@ -140,7 +140,7 @@ public static class Host
         }
     }
 
-    static Vector3 WorldToScreen(Camera camera, Vector3 world)
+    public static Vector3 WorldToScreen(Camera camera, Vector3 world)
     {
         float pixelsPerUnit = Screen.height / (2 * camera.orthographicSize);
         Vector3 centre = camera.transform.position;

@@ -184,10 +184,7 @@ public class LearningTests
 
     static Vector3 ToScreen(Vector3 world)
     {
-        Camera camera = Play.Find<TracingController>().lettersCamera;
-        float pixelsPerUnit = Screen.height / (2 * camera.orthographicSize);
-        Vector3 centre = camera.transform.position;
-        return new Vector3(Screen.width / 2f + (world.x - centre.x) * pixelsPerUnit, Screen.height / 2f + (world.y - centre.y) * pixelsPerUnit);
+        return Host.WorldToScreen(Play.Find<TracingController>().lettersCamera, world);
     }
 
     static LearningDetailButton[] Rows()
