@@ -51,9 +51,9 @@ public class KTProgressBar : MonoBehaviour
         var progressPercentage = amount / maxDuration;
         var newAmount = progressPercentage + filledImage.fillAmount;
 
-        // Colour steps back up as the fill rises: red becomes blue at 0.25 and blue becomes green
-        // at 0.75.
-        if (newAmount >= 0.75f && filledImage.color == blueColor)
+        // Colour steps back up as the fill rises: red becomes blue at 0.25, and red or blue becomes
+        // green at 0.75.
+        if (newAmount >= 0.75f && (filledImage.color == blueColor || filledImage.color == redColor))
         {
             filledImage.color = greenColor;
         }
@@ -62,8 +62,9 @@ public class KTProgressBar : MonoBehaviour
             filledImage.color = blueColor;
         }
 
-        // The new tween time is the fill times the maximum, so 0.6 with a 50 s maximum gives 30 s.
-        var animDur = (newAmount / 1f) * maxDuration;
+        // The new tween time is the fill, capped at 1, times the maximum, so 0.6 with a 50 s maximum
+        // gives 30 s.
+        var animDur = (Mathf.Min(newAmount, 1f) / 1f) * maxDuration;
 
         // During a timed pause the restart is queued for Resume, so the tween does not run while
         // the bar is white.
@@ -86,6 +87,8 @@ public class KTProgressBar : MonoBehaviour
     private void PlayTween(float targetVal, float duration)
     {
         var filledImg = filledImage;
+        // Only the latest restart runs, also when several were queued during a timed pause.
+        filledImg.DOKill();
 
         // Colour steps down as the fill drops: green to blue under 0.75, blue to red under 0.25.
         filledImg.DOFillAmount(targetVal, duration).OnUpdate(() =>
@@ -118,18 +121,23 @@ public class KTProgressBar : MonoBehaviour
     }
 
     /// <summary>
-    /// The bar turns white while paused, and its colour is saved so Resume can restore it.
+    /// The bar turns white while paused, and its colour is saved so Resume can restore it. A Pause
+    /// during a timed pause keeps the saved colour and the queued actions and restarts the wait.
     /// </summary>
     public void Pause(float pauseDuration, System.Action OnResumeAction)
     {
-        lastSavedColor = filledImage.color;
+        if (!isPaused)
+        {
+            lastSavedColor = filledImage.color;
+        }
         filledImage.color = Color.white;
 
         filledImage.DOPause();
 
-        this.OnResumeAction = OnResumeAction;
+        this.OnResumeAction += OnResumeAction;
         isPaused = true;
 
+        CancelInvoke("Resume");
         Invoke("Resume", pauseDuration);
     }
 
@@ -154,7 +162,7 @@ public class KTProgressBar : MonoBehaviour
     {
         var newAmount = UpdateFillAmount(amountInSeconds);
 
-        // The fill is capped at 1 after the tween has been restarted using the uncapped value.
+        // The fill is capped at 1, as the tween time is.
         if (newAmount > 1f)
         {
             newAmount = 1f;

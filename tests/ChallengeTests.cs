@@ -110,10 +110,11 @@ public class ChallengeTests
     public void WhenTheTimeRunsOutThePopupShowsTheScoreTheHighScoreIsStoredAndTapsDoNothing()
     {
         ChallengeMode mode = StartChallenge();
+        // The full bar, though the right answer went past it, runs down over the 50 s.
         Answer(mode, true);
-        Play.Wait(50f);
+        Play.Wait(49.5f);
         Assert.False(Play.IsShown("ChallengeCompletePopup(Clone)"));
-        Play.Wait(5f);
+        Play.Wait(1f);
         Assert.True(Play.IsShown("ChallengeCompletePopup(Clone)"));
         Assert.Equal("100", Play.Text("NewScore"));
         Assert.Equal("100", Play.Text("HighScore"));
@@ -190,15 +191,29 @@ public class ChallengeTests
     }
 
     [Fact]
-    public void PauseBoosterHoldsTheBarWhenTheNextQuestionComesDuringThePause()
+    public void PauseBoosterHoldsTheBarWhenTheNextQuestionComesAndRunsItDownOnceAfterAnswersInThePause()
     {
         ChallengeMode mode = StartChallenge();
+        Image fill = mode.timeBar.filledImage;
         Answer(mode, true);
         Play.Click("Pause");
-        float held = mode.timeBar.filledImage.fillAmount;
+        float held = fill.fillAmount;
         Play.Wait(2f);
         Assert.EndsWith("= _", mode.questionText.text);
-        Assert.Equal(held, mode.timeBar.filledImage.fillAmount);
+        Assert.Equal(held, fill.fillAmount);
+
+        // Two wrong answers in the pause leave one run-down, from the lowered fill.
+        int product = Product(mode);
+        foreach (int box in Enumerable.Range(1, 4).Where(i => mode.answerBoxes[i - 1].Answer != product).Take(2))
+        {
+            Play.Click("Answers/Answer" + box);
+        }
+        held = fill.fillAmount;
+        Play.Wait(2f + held * 50f - 0.2f);
+        Assert.False(Play.IsShown("ChallengeCompletePopup(Clone)"));
+        Play.Wait(0.4f);
+        Assert.True(Play.IsShown("ChallengeCompletePopup(Clone)"));
+        Assert.Equal(mode.timeBar.minVal, fill.fillAmount, 0.0001f);
     }
 
     [Fact]

@@ -160,6 +160,7 @@ namespace UnityEngine
     {
         public static float Clamp01(float value) { return value < 0 ? 0 : (value > 1 ? 1 : value); }
         public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
+        public static float Min(float a, float b) { return a < b ? a : b; }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
     }
 
