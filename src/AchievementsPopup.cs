@@ -26,6 +26,8 @@ public class AchievementsPopup : MonoBehaviour
     public GameObject infoPopupObj;
     public GameObject leaderboardsButtonObj;
 
+    private bool numericalValuesSet;
+
     private void OnDestroy()
     {
         // Drops all subscribers so nothing is still referenced from the event once the popup is
@@ -68,11 +70,17 @@ public class AchievementsPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// These append to the existing label text, so each call adds the lists again; Aggregate
-    /// without a seed throws if either table list is empty.
+    /// These append to the existing label text, so they run only the first time the info view
+    /// opens; Aggregate without a seed throws if either table list is empty.
     /// </summary>
     private void SetNumericalValuesInText()
     {
+        if (numericalValuesSet)
+        {
+            return;
+        }
+        numericalValuesSet = true;
+
         string threeStarTablesString = DataManager.threeStarTables.Select(a => a.ToString()).Aggregate((i, j) => i + ", " + j);
         threeStarTableText.text += threeStarTablesString;
 
