@@ -10,10 +10,9 @@ public class LanguageButton : MonoBehaviour
 	public delegate void LanguageButtonDelegate(string key);
 	public event LanguageButtonDelegate OnLanguageButtonPressed;
 
-	void OnEnable()
+	void Awake()
 	{
-		// Runs on each enable, so disabling and enabling again adds another listener and fires the
-		// event more than once per click.
+		// Added once, so hiding and showing the settings popup again fires one event per click.
 		GetComponent<Button> ().onClick.AddListener (() => {
 			if(OnLanguageButtonPressed != null)
 				OnLanguageButtonPressed(languageKey);
