@@ -52,12 +52,11 @@ public class TrainingModeSelection : MonoBehaviour
         }
         else
         {
-            // Returning visit: GetTableColor falls back to white when no fact of the selected
-            // table is saved, so the detail buttons are then drawn in white rather than the table
-            // colour.
+            // Returning visit: the table colour comes from data, as the saved facts may hold none
+            // of the selected table.
             OnTableButtonSelected(savedData.SelectedTableNumber,
                                   GetChildSprite(savedData.SelectedTableNumber),
-                                  savedData.GetTableColor());
+                                  data.First(d => d.tableNumber == savedData.SelectedTableNumber).mainColor);
 
             // Highlight
             for (int i = 0; i < tableButtonsParent.childCount; i++)
