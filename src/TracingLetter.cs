@@ -28,4 +28,10 @@ public class TracingLetter : MonoBehaviour {
     }
 
     public int Index { get; private set; }
+
+    // The texture copy and sprite that Init made go with the letter.
+    private void OnDestroy() {
+        Destroy(filledImage.sprite.texture);
+        Destroy(filledImage.sprite);
+    }
 }
