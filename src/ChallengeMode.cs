@@ -139,14 +139,14 @@ public class ChallengeMode : MonoBehaviour
                 case BoosterType.kRemove2WrongAns:
                     // Boxes are matched by displayed value, so a box is disabled when its answer
                     // equals a value in this list.
-                    var wrongAnswerIndexes = currentQuestion.GetWrongAnswerIndexes();
+                    var wrongAnswers = currentQuestion.GetWrongAnswers();
 
                     // remove two wrong answers
                     for (int i = 0; i < answerBoxes.Length; i++)
                     {
-                        for (int j = 0; j < wrongAnswerIndexes.Length; j++)
+                        for (int j = 0; j < wrongAnswers.Length; j++)
                         {
-                            if (answerBoxes[i].Answer == wrongAnswerIndexes[j])
+                            if (answerBoxes[i].Answer == wrongAnswers[j])
                             {
                                 answerBoxes[i].Disable(true);
                             }

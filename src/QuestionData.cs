@@ -96,10 +96,9 @@ public class QuestionData
     }
 
     /// <summary>
-    /// Returns the wrong choice values, not positions, with one dropped at random, e.g. three wrong
-    /// become two.
+    /// Returns the wrong choices with one dropped at random, e.g. three wrong become two.
     /// </summary>
-    public int[] GetWrongAnswerIndexes()
+    public int[] GetWrongAnswers()
     {
         var result = choices.ToList().Where(choice => (operand1 * operand2 != choice)).ToList();
 

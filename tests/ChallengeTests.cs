@@ -251,7 +251,7 @@ public class ChallengeTests
         Assert.Equal(new[] { 7, 14, 21, 28 }, new QuestionData(7, 1, false).choices.OrderBy(c => c));
         for (int i = 0; i < 10; i++)
         {
-            int[] wrong = question.GetWrongAnswerIndexes();
+            int[] wrong = question.GetWrongAnswers();
             Assert.Equal(2, wrong.Distinct().Count());
             Assert.All(wrong, w => Assert.Contains(w, new[] { 63, 70, 77 }));
         }
