@@ -87,11 +87,11 @@ public class AchievementsPopup : MonoBehaviour
         string completeTablesString = DataManager.completeTables.Select(a => a.ToString()).Aggregate((i, j) => i + ", " + j);
         completeTablesText.text += completeTablesString;
 
-        scoreAboveText.text += 3500;
+        scoreAboveText.text += DataManager.challengeTargetScore;
         // The {questions} and {rounds} placeholders are replaced only once, so later calls find
         // nothing to replace.
-        answerQuestionsText.text = answerQuestionsText.text.Replace("{questions}", 50.ToString());
-        winRoundsText.text = winRoundsText.text.Replace("{rounds}", 3.ToString());        
+        answerQuestionsText.text = answerQuestionsText.text.Replace("{questions}", DataManager.trainingNumberOfQuestions.ToString());
+        winRoundsText.text = winRoundsText.text.Replace("{rounds}", DataManager.twoPlayerWinningRounds.ToString());        
     }
 
     public void OnLeaderboardPressed()

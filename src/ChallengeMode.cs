@@ -253,12 +253,11 @@ public class ChallengeMode : MonoBehaviour
     }
 
     /// <summary>
-    /// 3500 is the score for the challenge badge; the callback runs after the badge popup closes,
-    /// or at once if no popup is shown.
+    /// The callback runs after the badge popup closes, or at once if no popup is shown.
     /// </summary>
     private void CheckToShowBadgePopup(int currentScore, System.Action Callback)
     {
-        if (currentScore >= 3500 && !DataManager.IsBadgeAcquired(BadgeType.kChallengeScore))
+        if (currentScore >= DataManager.challengeTargetScore && !DataManager.IsBadgeAcquired(BadgeType.kChallengeScore))
         {
             var bPop = Instantiate(badePopupPrefab);
             bPop.gameObject.SetActive(false);

@@ -207,7 +207,7 @@ public class PlayerArea : MonoBehaviour
     void CheckForBadge()
     {
         int count = DataManager.GetDoublePlayerWinCount(playerNumber);
-        if (count >= 3 && !DataManager.IsBadgeAcquired(BadgeType.kTwoPlayerWinRounds))
+        if (count >= DataManager.twoPlayerWinningRounds && !DataManager.IsBadgeAcquired(BadgeType.kTwoPlayerWinRounds))
         {
             BadgePopup badgePopup = Instantiate<BadgePopup>(badgePopupPrefab);
             badgePopup.gameObject.SetActive(false);

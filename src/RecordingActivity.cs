@@ -36,7 +36,7 @@ public class RecordingActivity : MonoBehaviour {
         // gives exactly one callback.
         micListener.OnSpeakComplete -= OnSpeakComplete;
         questionText.text = GetModifiedString(speakCount - 1);
-        if (speakCount < 3) {
+        if (speakCount < maxSpeakCount) {
             SetRecordingButtonAlpha(recordingButtonOpaqueAlpha);
             // Clearing the flag re-enables the button; after the third utterance it stays set, so
             // no more recordings start.

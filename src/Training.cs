@@ -148,7 +148,7 @@ public class Training : MonoBehaviour
 
                     // The streak counts only first-attempt correct answers; reaching 50 marks the
                     // badge as earned.
-                    if(correctAnswersInARow >= 50)
+                    if(correctAnswersInARow >= DataManager.trainingNumberOfQuestions)
                     {
                         hasMetBadgeEarnCondition = true;
                     }
@@ -245,7 +245,7 @@ public class Training : MonoBehaviour
             {
                 // With the streak still at 50 or more, the badge popup is checked before the
                 // question is spoken.
-                if(correctAnswersInARow >= 50)
+                if(correctAnswersInARow >= DataManager.trainingNumberOfQuestions)
                 {
                     CheckToShowBadgePopup(() => 
                     {
