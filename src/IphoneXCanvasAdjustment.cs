@@ -18,8 +18,8 @@ public class IphoneXCanvasAdjustment : MonoBehaviour
     {
         // Height over width rounded to two places, e.g. 2436/1125 = 2.165… becomes 2.17; only that
         // exact ratio matches.
-        float screenRatio = (float)Screen.height / (float)Screen.width;
-        screenRatio = (float)System.Math.Round((double)screenRatio, 2);
+        float screenRatio = (float)Screen.height / Screen.width;
+        screenRatio = (float)System.Math.Round(screenRatio, 2);
 
         if (screenRatio == 2.17f)
         {

@@ -81,7 +81,7 @@ public class LearningModeSelection : MonoBehaviour {
 		for(int i=0;i<data.Length;i++)
 		{
             TableUIData tableData = data[i];
-            TableButton btn = (TableButton)Instantiate (tableButtonPrefab);
+            TableButton btn = Instantiate (tableButtonPrefab);
 			btn.transform.SetParent (tableButtonsParent);
 			btn.transform.localScale = Vector3.one;
             btn.Init(tableData.tableButtonSprite, tableData.tableNumber, tableData.tableChildSprite, tableData.mainColor, false);

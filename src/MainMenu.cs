@@ -138,7 +138,7 @@ public class MainMenu : MonoBehaviour
 	{
 		SoundManager.SharedManager ().PlayButtonClickSound ();
 		settingsButton.gameObject.SetActive (false);
-		AchievementsPopup popup = (AchievementsPopup)Instantiate (achievementsPopupPrefab);
+		AchievementsPopup popup = Instantiate (achievementsPopupPrefab);
 		popup.gameObject.SetActive (false);
 		popup.transform.SetParent (transform);
         popup.GetComponent<RectTransform>().AdjustBounds(true);
@@ -158,7 +158,7 @@ public class MainMenu : MonoBehaviour
 	public void OnSettingsPressed()
 	{
 		SoundManager.SharedManager ().PlayButtonClickSound ();
-		SettingsPopup popup = (SettingsPopup)Instantiate (settingsPopupPrefab);
+		SettingsPopup popup = Instantiate (settingsPopupPrefab);
 		popup.gameObject.SetActive (false);
 		popup.transform.SetParent (transform);
         popup.GetComponent<RectTransform>().AdjustBounds(true);

@@ -230,7 +230,7 @@ public class PlayerArea : MonoBehaviour
         }
 
         barMinValue = filledProgressImage.fillAmount;
-        barIncValue = (1 - filledProgressImage.fillAmount) / (float)maxCorrectAnswers;
+        barIncValue = (1 - filledProgressImage.fillAmount) / maxCorrectAnswers;
 
         UpdateScoreText();
 

@@ -18,7 +18,7 @@ public class ScaleableCamera : MonoBehaviour
     {
         // Size is 540/2/30/2 = 4.5 when the screen is at least as wide as 16:9.
         float targetRatio = TARGET_WIDTH / TARGET_HEIGHT;
-        float screenRatio = (float)Screen.width / (float)Screen.height;
+        float screenRatio = (float)Screen.width / Screen.height;
 
         if (screenRatio >= targetRatio)
         {

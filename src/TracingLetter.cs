@@ -8,7 +8,7 @@ public class TracingLetter : MonoBehaviour {
     public List<Color> Init(int index) {
         float bias = 0.01f;
         // A copied texture, so painting never changes the shared asset used by later letters.
-        Texture2D filledTexture = Instantiate(filledImage.sprite.texture) as Texture2D;
+        Texture2D filledTexture = Instantiate(filledImage.sprite.texture);
         Sprite filledSprite = Sprite.Create(filledTexture, new Rect(0, 0, filledTexture.width, filledTexture.height), Vector2.one*0.5f);
         Color[] filledColors = filledSprite.texture.GetPixels();
         List<Color> validPixelColors = new List<Color>();
