@@ -64,7 +64,7 @@ public class KTProgressBar : MonoBehaviour
 
         // The new tween time is the fill, capped at 1, times the maximum, so 0.6 with a 50 s maximum
         // gives 30 s.
-        var animDur = (Mathf.Min(newAmount, 1f) / 1f) * maxDuration;
+        var animDur = Mathf.Min(newAmount, 1f) * maxDuration;
 
         // During a timed pause the restart is queued for Resume, so the tween does not run while
         // the bar is white.
@@ -86,22 +86,21 @@ public class KTProgressBar : MonoBehaviour
 
     private void PlayTween(float targetVal, float duration)
     {
-        var filledImg = filledImage;
         // Only the latest restart runs, also when several were queued during a timed pause.
-        filledImg.DOKill();
+        filledImage.DOKill();
 
         // Colour steps down as the fill drops: green to blue under 0.75, blue to red under 0.25.
-        filledImg.DOFillAmount(targetVal, duration).OnUpdate(() =>
+        filledImage.DOFillAmount(targetVal, duration).OnUpdate(() =>
             {
-                var currentFillAmount = filledImg.fillAmount;
+                var currentFillAmount = filledImage.fillAmount;
 
-                if (currentFillAmount < 0.75f && filledImg.color == greenColor)
+                if (currentFillAmount < 0.75f && filledImage.color == greenColor)
                 {
-                    filledImg.color = blueColor;
+                    filledImage.color = blueColor;
                 }
-                else if (currentFillAmount < 0.25f && filledImg.color == blueColor)
+                else if (currentFillAmount < 0.25f && filledImage.color == blueColor)
                 {
-                    filledImg.color = redColor;
+                    filledImage.color = redColor;
                 }
             }).SetEase(Ease.Linear).OnComplete(() =>
             {

@@ -99,7 +99,6 @@ public class ListeningActivity : MonoBehaviour {
 
     private void HighlightResult() {
         questionText.text = GetModifiedString(4);
-        AudioClip clip = Resources.Load(GetAudioClipPath() + (operand1 * operand2), typeof(AudioClip)) as AudioClip;
     }
 
     private void CompleteSentence() {

@@ -113,8 +113,6 @@ public class TracingController : MonoBehaviour {
         // Child order must match validPixelsList order, since index i is used for both lists.
         TracingLetter[] letters = this.GetComponentsInChildren<TracingLetter>();
         for (int i = 0; i < letters.Length; i++) {
-            TracingLetter letter = letters[i];
-            Color[] filledColors = letter.filledImage.sprite.texture.GetPixels();
             List<Color> validColors = validPixelsList[i];
             List<Color> colouredColors = coloredPixelsList[i];
             int falseMargin = (int)(validColors.Count * 0.06f);
@@ -170,10 +168,8 @@ public class TracingController : MonoBehaviour {
         Vector2 drawPos = lettersCamera.ScreenToWorldPoint(touchPos);
         RaycastHit2D hit = Physics2D.Raycast(drawPos, dir);
         if (hit) {
-            Texture2D tex = hit.transform.GetComponent<SpriteRenderer>().sprite.texture;
             if (isX) {
-                Vector2 point = hit.point;
-                offset = (point.x - hit.collider.bounds.min.x) / hit.collider.bounds.size.x;
+                offset = (hit.point.x - hit.collider.bounds.min.x) / hit.collider.bounds.size.x;
             }
             else {
                 offset = (hit.point.y - hit.collider.bounds.min.y) / hit.collider.bounds.size.y;

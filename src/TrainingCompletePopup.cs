@@ -15,11 +15,10 @@ public class TrainingCompletePopup : MonoBehaviour
         wrongAnsText.text = wrongAnswers.ToString();
         correctAnsText.text = correctAnswersInFirstAttempt.ToString();
 
-        var totalSolved = wrongAnswers + (correctAnswersInFirstAttempt);
+        var totalSolved = wrongAnswers + correctAnswersInFirstAttempt;
         // E.g. 17 correct of 20 gives 85 and "GreatJob"; 84.9 truncates to 84. With no answers
         // this is 0/0, NaN, and falls to the last branch.
-        var float_percentageCorrect = ((float)correctAnswersInFirstAttempt / totalSolved) * 100;
-        var percentageCorrect = (int)float_percentageCorrect;
+        var percentageCorrect = (int)(((float)correctAnswersInFirstAttempt / totalSolved) * 100);
 
         var msgKey = string.Empty;
         if(percentageCorrect == 100)
