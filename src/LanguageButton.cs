@@ -40,13 +40,13 @@ public class LanguageButton : MonoBehaviour
         return myImages.ToArray();
     }
 
-	void SetOpacity(float val)
+	void SetOpacity(float alpha)
 	{
 		Image[] imagesToSetAlpha = GetMyImages ();
 		for(int i=0;i<imagesToSetAlpha.Length;i++)
 		{
-			Color finalVal = imagesToSetAlpha[i].color;
-			imagesToSetAlpha[i].color = new Color(finalVal.r,finalVal.g,finalVal.b,val);
+			Color imageColor = imagesToSetAlpha[i].color;
+			imagesToSetAlpha[i].color = new Color(imageColor.r,imageColor.g,imageColor.b,alpha);
 		}
 	}
 
